@@ -13,6 +13,11 @@ namespace ElvaTro.DesktopCalendar
     public static class DateHelperFunctions
     {
         /// <summary>
+        /// The format in which the data file stores dates, times included.
+        /// </summary>
+        public const string XmlDateFormat = "yyyy-MM-dd HH:mm:ss";
+
+        /// <summary>
         /// This method checks if date is 7 days from the end of the month
         /// </summary>
         /// <param name="date">Date to check</param>

@@ -126,9 +126,9 @@ namespace ElvaTro.DesktopCalendar
         /// </summary>
         private bool IsControlLine(string x)
         {
-            // The pattern ends in a literal CR/LF, which ReadLine strips from what it returns, so
-            // a control line has to be recognised from the text as it is read.
-            return Regex.IsMatch(x, @"//( *)(\d{2})/(\d{2})/(\d{4}),(\d){\r\n");
+            // ReadLine has already stripped the line break, so a control line is recognised from
+            // the text as it is read.
+            return Regex.IsMatch(x, @"//( *)(\d{2})/(\d{2})/(\d{4}),(\d){");
         }
 
 
