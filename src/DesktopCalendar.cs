@@ -424,8 +424,19 @@ namespace ElvaTro.DesktopCalendar
             EventController.DeleteEventAnomaly(id, eventDate, _dataStore);
         }
 
+        /// <summary>
+        /// This method deletes the replace anomaly on a given date
+        /// </summary>
+        /// <param name="eventDefinitionID">Event's unique key identifier</param>
+        /// <param name="date">Replace anomaly occurrence date, which is converted to the current culture date</param>
         public void DeleteReplaceAnomaly(string eventDefinitionID, string date)
         {
+            Guid id = new Guid(eventDefinitionID);
+            DateTime eventDate;
+            if (!DateTime.TryParse(date, CultureInfo.InvariantCulture, DateTimeStyles.None, out eventDate))
+                MessageBox.Show(Properties.Resources.Error_InvalidDate);
+
+            EventController.DeleteReplaceAnomaly(id, eventDate, _dataStore);
         }
 
         /// <summary>

@@ -206,6 +206,28 @@ namespace ElvaTro.DesktopCalendar
         }
 
         /// <summary>
+        /// Removes a replacement anomaly, so the occurrence shows its definition's own title and notes again.
+        /// An anomaly of another type is left as it is.
+        /// </summary>
+        /// <param name="eventDefinitionID">The unique identifier of the event definition</param>
+        /// <param name="dateTime">The date of the replaced event</param>
+        /// <param name="dataStore">The data store where the replacement should be removed from</param>
+        public static void DeleteReplaceAnomaly(Guid eventDefinitionID, DateTime dateTime, IDataStore dataStore)
+        {
+            if (dataStore.EventDefinitions.Contains(eventDefinitionID))
+            {
+                EventAnomalyCollection anomalies = dataStore.EventDefinitions[eventDefinitionID].EventAnomalies;
+
+                if (anomalies.Contains(dateTime) && anomalies[dateTime].AnomalyType == EventAnomalyType.Replace)
+                {
+                    anomalies.Remove(dateTime);
+
+                    dataStore.SaveEventDefinitions();
+                }
+            }
+        }
+
+        /// <summary>
         /// This is a static helper method which can be used to get a list of events in a certain period of time from
         /// a single definition.  It can be used to test if a single event definition will generate events.
         /// </summary>
