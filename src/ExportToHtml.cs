@@ -578,12 +578,12 @@ namespace ElvaTro.DesktopCalendar
             writer.WriteLine("}");
 
             // Adds one background-colour rule per category, using its name as the class. Colour is
-            // written after a "#", so it is expected to be a hex value without one.
+            // written as the category stores it, a hex value with its "#".
             foreach (EventCategory item in eventCategories)
             {
                 writer.WriteLine("." + item.Name);
                 writer.WriteLine("{");
-                writer.WriteLine("    background-color: #" + item.Colour + ";");
+                writer.WriteLine("    background-color: " + item.Colour + ";");
                 writer.WriteLine("}");
             }
         }
@@ -662,7 +662,7 @@ namespace ElvaTro.DesktopCalendar
             {
                 writer.WriteLine("." + item.Name);
                 writer.WriteLine("{");
-                writer.WriteLine("    background-color: #" + item.Colour + ";");
+                writer.WriteLine("    background-color: " + item.Colour + ";");
                 writer.WriteLine("}");
             }
         }
@@ -741,7 +741,7 @@ namespace ElvaTro.DesktopCalendar
             {
                 writer.WriteLine("." + item.Name);
                 writer.WriteLine("{");
-                writer.WriteLine("    background-color: #" + item.Colour + ";");
+                writer.WriteLine("    background-color: " + item.Colour + ";");
                 writer.WriteLine("}");
             }
         }
