@@ -115,7 +115,7 @@ namespace ElvaTro.DesktopCalendar
               {
                 // A yearly birthday carries the year its date range starts, with suffix "Y". For
                 // example, a start year of 1980 gives "[5/3/1980Y]".
-                if (ed.RepeatType == RepeatType.Yearly && String.Compare(ed.EventCategoryId, "Birthdays", true) == 0)
+                if (ed.RepeatType == RepeatType.Yearly && String.Compare(ed.EventCategoryId, Constants.BirthdayCategory, true) == 0)
                 {
                   // Without a start date there is no year to write, so the birthday falls through
                   // to the year-0 form below.
@@ -128,7 +128,7 @@ namespace ElvaTro.DesktopCalendar
                 }
 
                 // Anniversaries follow the birthday rule with suffix "A".
-                if (String.Compare(ed.EventCategoryId, "Anniversaries", true) == 0)
+                if (String.Compare(ed.EventCategoryId, Constants.AnniversaryCategory, true) == 0)
                 {
                   if (ed.DateRange.StartDate != null)
                   {
@@ -266,19 +266,19 @@ namespace ElvaTro.DesktopCalendar
       }
 
       // if birthday and excluding birthdays return false
-      if (String.Compare(e.EventCategoryId, "Birthdays", true) == 0)
+      if (String.Compare(e.EventCategoryId, Constants.BirthdayCategory, true) == 0)
       {
         return includeBirthdays;
       }
 
       // if anniversary and excluding anniversaries return false
-      if (String.Compare(e.EventCategoryId, "Anniversaries", true) == 0)
+      if (String.Compare(e.EventCategoryId, Constants.AnniversaryCategory, true) == 0)
       {
         return includeAnniversaries;
       }
 
       // if public holidays and excluding public holidays return false
-      if (String.Compare(e.EventCategoryId, "Public Holidays", true) == 0)
+      if (String.Compare(e.EventCategoryId, Constants.PublicHolidayCategory, true) == 0)
       {
         return includePublicHolidays;
       }
@@ -334,19 +334,19 @@ namespace ElvaTro.DesktopCalendar
       }
 
       // if birthday and excluding birthdays return false
-      if (String.Compare(ed.EventCategoryId, "Birthdays", true) == 0)
+      if (String.Compare(ed.EventCategoryId, Constants.BirthdayCategory, true) == 0)
       {
         return includeBirthdays;
       }
 
       // if anniversary and excluding anniversaries return false
-      if (String.Compare(ed.EventCategoryId, "Anniversaries", true) == 0)
+      if (String.Compare(ed.EventCategoryId, Constants.AnniversaryCategory, true) == 0)
       {
         return includeAnniversaries;
       }
 
       // if public holidays and excluding public holidays return false
-      if (String.Compare(ed.EventCategoryId, "Public Holidays", true) == 0)
+      if (String.Compare(ed.EventCategoryId, Constants.PublicHolidayCategory, true) == 0)
       {
         return includePublicHolidays;
       }

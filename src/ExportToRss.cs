@@ -179,19 +179,19 @@ namespace ElvaTro.DesktopCalendar
       }
 
       // if birthday and excluding birthdays return false
-      if (String.Compare(e.EventCategoryId, "Birthdays", true) == 0)
+      if (String.Compare(e.EventCategoryId, Constants.BirthdayCategory, true) == 0)
       {
         return includeBirthdays;
       }
 
       // if anniversary and excluding anniversaries return false
-      if (String.Compare(e.EventCategoryId, "Anniversaries", true) == 0)
+      if (String.Compare(e.EventCategoryId, Constants.AnniversaryCategory, true) == 0)
       {
         return includeAnniversaries;
       }
 
       // if public holidays and excluding public holidays return false
-      if (String.Compare(e.EventCategoryId, "Public Holidays", true) == 0)
+      if (String.Compare(e.EventCategoryId, Constants.PublicHolidayCategory, true) == 0)
       {
         return includePublicHolidays;
       }
