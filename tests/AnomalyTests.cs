@@ -21,5 +21,31 @@ namespace ElvaTro.DesktopCalendar.Tests
             Assert.Equal(EventAnomalyType.None, swim.AnomalyType);
             Assert.Null(store.Open().GetEventAnomalyAsXML(id, "2026-01-12"));
         }
+
+        [Fact]
+        public void OneOccurrenceIsReplacedRemovedAndBroughtBack()
+        {
+            DesktopCalendar calendar = new Store().Open();
+            string id = Store.Add(calendar, "2026-01-05", "Swim", "Weekly", frequency: "1");
+            DateTime replaced = new DateTime(2026, 1, 12), removed = new DateTime(2026, 1, 19);
+
+            calendar.AddReplaceAnomaly(id, "2026-01-12", "Swim late", "bring a towel");
+            Assert.Contains("<Title>Swim late</Title>", calendar.GetEventAnomalyAsXML(id, "2026-01-12"));
+            Assert.Equal("Swim late", calendar.GetEvents(replaced).Single().Title);
+
+            calendar.AddRemoveAnomaly(id, "2026-01-19");
+            calendar.AddRemoveAnomaly(id, "2026-01-12");
+            Assert.Empty(calendar.GetEvents(removed));
+            Assert.Empty(calendar.GetEvents(replaced));
+            Assert.Equal(1, calendar.GetEventAnomalyCount(removed));
+            Assert.Contains("<AnomalyType>Remove</AnomalyType>", calendar.GetEventRemoveAnomaliesAsXML(removed, false));
+
+            calendar.DeleteRemoveAnomaly(id, "2026-01-19");
+            calendar.DeleteRemoveAnomaly(id, "2026-01-12");
+            Assert.Equal(EventAnomalyType.None, calendar.GetEvents(removed).Single().AnomalyType);
+            Event back = calendar.GetEvents(replaced).Single();
+            Assert.Equal("Swim late", back.Title);
+            Assert.Equal(EventAnomalyType.Replace, back.AnomalyType);
+        }
     }
 }

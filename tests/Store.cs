@@ -40,13 +40,21 @@ namespace ElvaTro.DesktopCalendar.Tests
         /// Adds an event through DesktopCalendar.AddEvent and returns its id.
         /// </summary>
         public static string Add(DesktopCalendar calendar, string date, string title, string repeat = "None", string category = "None",
-            string frequency = null, string position = null, string start = null, string end = null, params DayOfWeek[] days)
+            string frequency = null, string position = null, string start = null, string end = null, string notes = null, params DayOfWeek[] days)
         {
-            calendar.AddEvent(date, title, null, repeat, category, frequency, position,
+            calendar.AddEvent(date, title, notes, repeat, category, frequency, position,
                 days.Contains(DayOfWeek.Monday), days.Contains(DayOfWeek.Tuesday), days.Contains(DayOfWeek.Wednesday),
                 days.Contains(DayOfWeek.Thursday), days.Contains(DayOfWeek.Friday), days.Contains(DayOfWeek.Saturday),
                 days.Contains(DayOfWeek.Sunday), start, end);
             return calendar.GetDataStore().EventDefinitions.Last().EventDefinitionId.ToString();
+        }
+
+        /// <summary>
+        /// The dates, as yyyy-MM-dd, on which one definition occurs in a range.
+        /// </summary>
+        public static string Dates(DesktopCalendar calendar, string id, DateTime from, DateTime to)
+        {
+            return string.Join(" ", calendar.GetEvents(from, to).Where(e => e.EventDefinitionId.ToString() == id).Select(e => e.Date.ToString("yyyy-MM-dd")));
         }
 
         public static string Message(string name)
