@@ -662,7 +662,7 @@ namespace ElvaTro.DesktopCalendar
             {
                 if (string.Compare(oldName, ec.Name, true) == 0)
                 {
-                    ec.Name = newName;
+                    _dataStore.EventCategories.Rename(ec, newName);
                     _dataStore.SaveEventCategories();
                     break;
                 }

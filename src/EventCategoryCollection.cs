@@ -49,12 +49,21 @@ namespace ElvaTro.DesktopCalendar
         }
 
         /// <summary>
-        /// Renaming a category changes its key while stored; events refer to categories by this
-        /// name through EventCategoryId.
+        /// A category is keyed by its name; events refer to categories by this name through
+        /// EventCategoryId. Renaming a stored category goes through Rename so the key follows it.
         /// </summary>
         protected override string GetKeyForItem(EventCategory item)
         {
             return item.Name;
+        }
+
+        /// <summary>
+        /// Renames a stored category and moves its key to the new name.
+        /// </summary>
+        public void Rename(EventCategory item, string newName)
+        {
+            ChangeItemKey(item, newName);
+            item.Name = newName;
         }
 
         /// <summary>

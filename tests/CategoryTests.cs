@@ -27,12 +27,14 @@ namespace ElvaTro.DesktopCalendar.Tests
             calendar.EditEventCategory("gym", "#445566", "SILK_key");
             calendar.RenameEventCategory("cake", "Dessert");
             calendar.RemoveEventCategory("CAR");
+            Assert.True(calendar.GetDataStore().EventCategories.Contains("Dessert"));
+            calendar.AddEventCategory("Cake", "#123456", "SILK_cake");
 
             EventCategoryCollection read = store.Open().GetDataStore().EventCategories;
             Assert.Equal("#445566", read["Gym"].Colour);
             Assert.Equal("SILK_key", read["Gym"].Icon);
             Assert.Equal("#ddb357", read["Dessert"].Colour);
-            Assert.False(read.Contains("Cake"));
+            Assert.Equal("#123456", read["Cake"].Colour);
             Assert.False(read.Contains("Car"));
         }
 
