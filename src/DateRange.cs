@@ -85,9 +85,10 @@ namespace ElvaTro.DesktopCalendar
             if (Object.Equals(StartDate, null) && Object.Equals(EndDate, null))
                 return true;
 
+            // The start is compared by day, so a time on it does not leave out the start day.
             // Against a null StartDate this comparison is false, so a range with only an EndDate
             // contains nothing. A null EndDate means there is no upper bound.
-            return (date.Date >= StartDate && date.Date <= (EndDate ?? date.Date));
+            return (date.Date >= WithoutTimeValues().StartDate && date.Date <= (EndDate ?? date.Date));
         }
 
         /// <summary>
@@ -126,6 +127,13 @@ namespace ElvaTro.DesktopCalendar
         {
             // ReadXml and WriteXml must stay in the same element order, StartDate then EndDate,
             // because each optional element is checked only once, in that order.
+            // An open range is written as an empty element, which has no end tag to read.
+            if (reader.IsEmptyElement)
+            {
+                reader.ReadStartElement();
+                return;
+            }
+
             reader.ReadStartElement();
 
             if (reader.IsStartElement(XmlNames.StartDate))

@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Xml.Serialization;
 using Xunit;
 
 namespace ElvaTro.DesktopCalendar.Tests
@@ -17,7 +19,14 @@ namespace ElvaTro.DesktopCalendar.Tests
             Assert.False(fromMarch.Intersects(new DateRange(new DateTime(2026, 2, 1), new DateTime(2026, 2, 28))));
             Assert.True(march.Contains(new DateTime(2026, 3, 31, 23, 0, 0)));
             Assert.False(march.Contains(new DateTime(2026, 4, 1)));
+            Assert.True(new DateRange(new DateTime(2026, 3, 1, 9, 0, 0), null).Contains(new DateTime(2026, 3, 1)));
             Assert.Throws<ArgumentException>(() => new DateRange(new DateTime(2026, 3, 2), new DateTime(2026, 3, 1)));
+
+            // An open range is written as an empty element and must read back as one.
+            XmlSerializer serializer = new XmlSerializer(typeof(DateRange));
+            StringWriter written = new StringWriter();
+            serializer.Serialize(written, new DateRange());
+            Assert.True(((DateRange)serializer.Deserialize(new StringReader(written.ToString()))).IsOpenRange());
         }
 
         [Fact]
