@@ -359,10 +359,12 @@ namespace ElvaTro.DesktopCalendar
             Guid id = new Guid(eventDefinitionID);
             DateTime eventDate;
 
-            // When parsing fails, only a message is shown and the method carries on with
-            // DateTime.MinValue as the date.
+            // When parsing fails, a message is shown and there is no anomaly to give.
             if (!DateTime.TryParse(date, CultureInfo.InvariantCulture, DateTimeStyles.None, out eventDate))
+            {
                 MessageBox.Show(Properties.Resources.Error_InvalidDate);
+                return null;
+            }
 
             // If the id is not in the store, the collection indexer's behaviour for a missing key
             // applies.
@@ -386,10 +388,12 @@ namespace ElvaTro.DesktopCalendar
         {
             Guid id = new Guid(eventDefinitionID);
             DateTime eventDate;
-            // When parsing fails, the message is shown but the anomaly is still added for
-            // DateTime.MinValue.
+            // When parsing fails, the message is shown and no anomaly is added.
             if (!DateTime.TryParse(date, CultureInfo.InvariantCulture, DateTimeStyles.None, out eventDate))
+            {
                 MessageBox.Show(Properties.Resources.Error_InvalidDate);
+                return;
+            }
 
             EventController.AddReplaceAnomaly(id, eventDate, title, notes, _dataStore);
         }
@@ -404,7 +408,10 @@ namespace ElvaTro.DesktopCalendar
             Guid id = new Guid(eventDefinitionID);
             DateTime eventDate;
             if (!DateTime.TryParse(date, CultureInfo.InvariantCulture, DateTimeStyles.None, out eventDate))
+            {
                 MessageBox.Show(Properties.Resources.Error_InvalidDate);
+                return;
+            }
 
             EventController.AddRemoveAnomaly(id, eventDate, _dataStore);
         }
@@ -419,7 +426,10 @@ namespace ElvaTro.DesktopCalendar
             Guid id = new Guid(eventDefinitionID);
             DateTime eventDate;
             if (!DateTime.TryParse(date, CultureInfo.InvariantCulture, DateTimeStyles.None, out eventDate))
+            {
                 MessageBox.Show(Properties.Resources.Error_InvalidDate);
+                return;
+            }
 
             EventController.DeleteEventAnomaly(id, eventDate, _dataStore);
         }
@@ -434,7 +444,10 @@ namespace ElvaTro.DesktopCalendar
             Guid id = new Guid(eventDefinitionID);
             DateTime eventDate;
             if (!DateTime.TryParse(date, CultureInfo.InvariantCulture, DateTimeStyles.None, out eventDate))
+            {
                 MessageBox.Show(Properties.Resources.Error_InvalidDate);
+                return;
+            }
 
             EventController.DeleteReplaceAnomaly(id, eventDate, _dataStore);
         }
@@ -447,10 +460,10 @@ namespace ElvaTro.DesktopCalendar
         /// <returns>An XML string containing an integer array count</returns>
         public string GetEventCountList(DateTime startDate, DateTime endDate)
         {
-            // The number of days counts time of day, so 1 Jan 12:00 to 3 Jan 06:00 gives 1 day
-            // plus 1, which is 2 slots. If endDate is before startDate, the count is zero or
+            // The number of days is counted by calendar day, so 1 Jan 12:00 to 3 Jan 06:00 gives
+            // 2 days plus 1, which is 3 slots. If endDate is before startDate, the count is zero or
             // negative, and a negative count throws.
-            TimeSpan span = endDate.Subtract(startDate);
+            TimeSpan span = endDate.Date.Subtract(startDate.Date);
             int count = span.Days + 1;
             int[] eventCountByDate = new int[count];
 

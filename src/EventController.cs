@@ -175,7 +175,7 @@ namespace ElvaTro.DesktopCalendar
         }
 
         /// <summary>
-        /// Removes an anomaly from the list stored in an EventDefinition.  When the anomaly still holds replacement
+        /// Removes an anomaly from the list stored in an EventDefinition.  When a removal still holds replacement
         /// text, it is turned back into a replacement instead.
         /// </summary>
         /// <param name="eventDefinitionID">The unique identifier of the event definition</param>
@@ -189,8 +189,10 @@ namespace ElvaTro.DesktopCalendar
                 {
                     // A removal that still carries replacement text is one that was once a
                     // replacement; deleting it reverts to the replacement instead of dropping it.
-                    if (!string.IsNullOrEmpty(dataStore.EventDefinitions[eventDefinitionID].EventAnomalies[dateTime].ReplacementTitle)
-                        || !string.IsNullOrEmpty(dataStore.EventDefinitions[eventDefinitionID].EventAnomalies[dateTime].ReplacementNotes))
+                    // A replacement itself is dropped.
+                    if (dataStore.EventDefinitions[eventDefinitionID].EventAnomalies[dateTime].AnomalyType == EventAnomalyType.Remove
+                        && (!string.IsNullOrEmpty(dataStore.EventDefinitions[eventDefinitionID].EventAnomalies[dateTime].ReplacementTitle)
+                        || !string.IsNullOrEmpty(dataStore.EventDefinitions[eventDefinitionID].EventAnomalies[dateTime].ReplacementNotes)))
                     {
                         dataStore.EventDefinitions[eventDefinitionID].EventAnomalies[dateTime].AnomalyType = EventAnomalyType.Replace;
                     }

@@ -177,8 +177,8 @@ namespace ElvaTro.DesktopCalendar
 				{
 					serializer = new XmlSerializer(typeof(XMLDataStore));
 					fs = new FileStream(fileLocation, FileMode.Open, FileAccess.Read);
-					// The whole store is deserialized through ReadXml, and then only its version,
-					// creation date and definitions are copied across.
+					// The whole store is deserialized through ReadXml, and then its version, dates
+					// and definitions are copied across.
 					XMLDataStore ds = serializer.Deserialize(fs) as XMLDataStore;
 
 					System.Version version = new System.Version(ds.Version);
@@ -191,6 +191,7 @@ namespace ElvaTro.DesktopCalendar
 
 					this._version = ds.Version;
 					this._dateCreated = ds.DateCreated;
+					this._dateModified = ds.DateModified;
 					this._dateAccessed = DateTime.Now;
 					this._eventDefinitions = ds.EventDefinitions;
 				}

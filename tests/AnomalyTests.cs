@@ -46,6 +46,10 @@ namespace ElvaTro.DesktopCalendar.Tests
             Event back = calendar.GetEvents(replaced).Single();
             Assert.Equal("Swim late", back.Title);
             Assert.Equal(EventAnomalyType.Replace, back.AnomalyType);
+
+            // Deleting the replacement itself removes it.
+            EventController.DeleteEventAnomaly(new Guid(id), replaced, calendar.GetDataStore());
+            Assert.Equal("Swim", calendar.GetEvents(replaced).Single().Title);
         }
     }
 }
