@@ -283,17 +283,21 @@ namespace ElvaTro.DesktopCalendar
 						case RepeatType.Yearly:
 							// For these category ids with no start date, the first candidate is
 							// the definition's month and day in the year where the requested range
-							// starts.
-							if (eventDefinition.EventCategoryId == "2" || eventDefinition.EventCategoryId == "3")  // Birthday or anniversary
+							// starts, with 29 February moved to the 28th in other years.
+							if (eventDefinition.EventCategoryId == Constants.BirthdayCategory || eventDefinition.EventCategoryId == Constants.AnniversaryCategory)  // Birthday or anniversary
 							{
-								date = eventDefinition.DateRange.StartDate ?? new DateTime(dateRange.StartDate.Value.Year, eventDefinition.Date.Month, eventDefinition.Date.Day);
+								date = eventDefinition.DateRange.StartDate ?? eventDefinition.Date.AddYears(dateRange.StartDate.Value.Year - eventDefinition.Date.Year);
 							}
+
+							// The age suffix is added for one occurrence at a time, and the
+							// definition's own title is put back after each.
+							string title = eventDefinition.Title;
 
 							while (date <= dateRange.EndDate && count < maxResults)
 							{
 								if (CheckEventValidity(dateRange, date, eventDefinition, count, includeAnomalies))
 								{
-									if (eventDefinition.EventCategoryId == "2")  // Birthday
+									if (eventDefinition.EventCategoryId == Constants.BirthdayCategory)  // Birthday
 									{
 										if (eventDefinition.DateRange.StartDate != null)
 										{
@@ -301,26 +305,25 @@ namespace ElvaTro.DesktopCalendar
 											{
 												// The age is the occurrence year minus the start
 												// year. For example, a start in 1990 and an
-												// occurrence in 2020 append "'s (30)". The suffix is
-												// appended to the shared definition's Title, so it
-												// stays on the definition for every later occurrence
-												// and call.
-												eventDefinition.Title = eventDefinition.Title + "'s (" + (date.Year - eventDefinition.DateRange.StartDate.Value.Year).ToString() + ")";
+												// occurrence in 2020 append "'s (30)" to the title
+												// of that occurrence only.
+												eventDefinition.Title = title + "'s (" + (date.Year - eventDefinition.DateRange.StartDate.Value.Year).ToString() + ")";
 											}
 										}
 									}
-									if (eventDefinition.EventCategoryId == "3")  // Anniversary
+									if (eventDefinition.EventCategoryId == Constants.AnniversaryCategory)  // Anniversary
 									{
 										if (eventDefinition.DateRange.StartDate != null)
 										{
 											if (date.Year - eventDefinition.DateRange.StartDate.Value.Year > 0)
 											{
-												eventDefinition.Title = eventDefinition.Title + "'s (" + (date.Year - eventDefinition.DateRange.StartDate.Value.Year).ToString() + ")";
+												eventDefinition.Title = title + "'s (" + (date.Year - eventDefinition.DateRange.StartDate.Value.Year).ToString() + ")";
 											}
 										}
 									}
 
 									events.Add(CreateEventFromDate(eventDefinition, date));
+									eventDefinition.Title = title;
 									count++;
 								}
 

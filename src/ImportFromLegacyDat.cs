@@ -153,9 +153,9 @@ namespace ElvaTro.DesktopCalendar
                 if (year == 9999)
                 {
                     eventDefinition.RepeatType = RepeatType.Yearly;
-                    // new DateTime throws for 29 February when the current year is not a leap
-                    // year, which fails the import.
-                    eventDefinition.Date = new DateTime(DateTime.Now.Year, month, day);
+                    // The day is set in the leap year 2000 and moved to the current year, so 29
+                    // February becomes the 28th when the current year has no 29th.
+                    eventDefinition.Date = new DateTime(2000, month, day).AddYears(DateTime.Now.Year - 2000);
                     eventDefinition.DateRange = new DateRange(null, null);
                     eventDefinition.Title = text;
                     eventDefinition.Frequency = 1;
@@ -201,7 +201,7 @@ namespace ElvaTro.DesktopCalendar
                 eventDefinition.Frequency = 1;
                 if (year == 9999)
                 {
-                    eventDefinition.Date = new DateTime(DateTime.Now.Year, month, day);
+                    eventDefinition.Date = new DateTime(2000, month, day).AddYears(DateTime.Now.Year - 2000);
                     eventDefinition.DateRange = new DateRange(null, null);
                 }
                 else
@@ -218,7 +218,7 @@ namespace ElvaTro.DesktopCalendar
                 eventDefinition.Frequency = 1;
                 if (year == 9999)
                 {
-                    eventDefinition.Date = new DateTime(DateTime.Now.Year, month, day);
+                    eventDefinition.Date = new DateTime(2000, month, day).AddYears(DateTime.Now.Year - 2000);
                     eventDefinition.DateRange = new DateRange(null, null);
                 }
                 else

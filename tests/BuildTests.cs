@@ -34,17 +34,19 @@ namespace ElvaTro.DesktopCalendar.Tests
             Store store = new Store();
             DesktopCalendar calendar = store.Open();
             File.WriteAllText(store.File("old.dat"),
-                "//  03/05/1980,0{^Bob\r\n//  10/06/2026,0{Meeting\r\nin room 4\r\n//  01/07/2026,0{&&Gym\r\n");
+                "//  03/05/1980,0{^Bob\r\n//  10/06/2026,0{Meeting\r\nin room 4\r\n//  01/07/2026,0{&&Gym\r\n//  29/02/9999,0{^^Leap\r\n");
 
             ImportFromDat import = new ImportFromDat { FilePath = store.File("old.dat") };
             import.Import(new DateRange(), true, true, true, true, true, true, true, true, false, calendar.GetDataStore());
 
             EventDefinition[] read = store.Open().GetDataStore().EventDefinitions.ToArray();
-            Assert.Equal(3, read.Length);
-            Assert.Equal(new[] { new DateTime(1980, 5, 3), new DateTime(2026, 6, 10), new DateTime(2026, 7, 1) }, read.Select(d => d.Date).ToArray());
-            Assert.Equal(new[] { RepeatType.Yearly, RepeatType.None, RepeatType.Weekly }, read.Select(d => d.RepeatType).ToArray());
-            Assert.Equal(new[] { "Birthday", "None", "None" }, read.Select(d => d.EventCategoryId).ToArray());
-            Assert.Equal(new[] { "Bob", "Meeting~in room 4", "Gym" }, read.Select(d => d.Title).ToArray());
+            Assert.Equal(4, read.Length);
+            // A 29 February with no year lands on the 28th in a year that has no 29th.
+            Assert.Equal(new[] { new DateTime(1980, 5, 3), new DateTime(2026, 6, 10), new DateTime(2026, 7, 1), new DateTime(2000, 2, 29).AddYears(DateTime.Now.Year - 2000) },
+                read.Select(d => d.Date).ToArray());
+            Assert.Equal(new[] { RepeatType.Yearly, RepeatType.None, RepeatType.Weekly, RepeatType.Yearly }, read.Select(d => d.RepeatType).ToArray());
+            Assert.Equal(new[] { "Birthday", "None", "None", "Anniversary" }, read.Select(d => d.EventCategoryId).ToArray());
+            Assert.Equal(new[] { "Bob", "Meeting~in room 4", "Gym", "Leap" }, read.Select(d => d.Title).ToArray());
             Assert.Equal(2, read[2].Frequency);
         }
     }

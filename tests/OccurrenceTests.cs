@@ -46,6 +46,18 @@ namespace ElvaTro.DesktopCalendar.Tests
         {
             string id = Store.Add(calendar, "2024-02-29", "Leap", "Yearly", frequency: "1");
             Assert.Equal("2024-02-29 2025-02-28 2026-02-28", Dates(id, 2023, 1, 1, 2026, 12, 31));
+
+            // A birthday carries its age, worked out afresh for each year that is asked for.
+            string bob = Store.Add(calendar, "1990-05-03", "Bob", "Yearly", "Birthday", "1");
+            calendar.GetEvents(new DateTime(2026, 1, 1), new DateTime(2027, 12, 31));
+            Assert.Equal(new[] { "Bob's (36)", "Bob's (37)" }, calendar.GetEvents(new DateTime(2026, 1, 1), new DateTime(2027, 12, 31))
+                .Where(e => e.EventDefinitionId.ToString() == bob).Select(e => e.Title).ToArray());
+            Assert.Equal("Bob", calendar.GetDataStore().EventDefinitions[new Guid(bob)].Title);
+
+            // With no start year, a birthday on 29 February falls on the 28th in other years.
+            string leap = Store.Add(calendar, "2024-02-29", "Leap", "Yearly", "Birthday", "1");
+            calendar.GetDataStore().EventDefinitions[new Guid(leap)].DateRange = new DateRange();
+            Assert.Equal("2026-02-28", Dates(leap, 2026, 1, 1, 2026, 12, 31));
         }
 
         [Fact]
