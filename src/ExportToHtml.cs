@@ -435,9 +435,8 @@ namespace ElvaTro.DesktopCalendar
             {
                 if (Day == 0)
                 {
-                    // The label cell declares colspan 7 while sitting above a single header cell,
-                    // so it widens the first column of the table rather than spanning day columns.
-                    writer.WriteLine("                <td class=\"heading\" align=\"center\" colspan=\"7\">");
+                    // The label cell takes the single column of the header cell above it.
+                    writer.WriteLine("                <td class=\"heading\" align=\"center\">");
                     writer.WriteLine("                    " + System.Globalization.CultureInfo.CurrentCulture.DateTimeFormat.GetMonthName(previousDate.Month) + "");
                     writer.WriteLine("                    <br />" + previousDate.Year.ToString() + "");
                     writer.WriteLine("                </td>");

@@ -241,7 +241,6 @@ namespace ElvaTro.DesktopCalendar
         eLine.Append("," + notes);
       }
 
-      eLine.Append("[");
       exportFile.WriteLine(eLine.ToString());
     }
 

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Security;
 
 namespace ElvaTro.DesktopCalendar
 {
@@ -98,14 +99,15 @@ namespace ElvaTro.DesktopCalendar
         // Creating the writer overwrites any existing file at FilePath.
         exportFile = new StreamWriter(this.FilePath);
         
-        exportFile.WriteLine("<?xml version=\"1.0\" encoding=\"ISO-8859-1\" ?>");
+        exportFile.WriteLine("<?xml version=\"1.0\" encoding=\"UTF-8\" ?>");
         exportFile.WriteLine("<rss version=\"0.91\">");
         exportFile.WriteLine("<channel>");
         exportFile.WriteLine("<title>Desktop Calendar</title>");
         exportFile.WriteLine("<link>http://www.calendar-vendor.example/software/desktopcalendar</link>");
         exportFile.WriteLine("<description>Days of note ... On your Desktop!</description>");
-        // The channel date is today's date with the time fixed to midnight in the +00:00 offset.
-        exportFile.WriteLine("<pubDate>" + DateTime.Now.ToString("yyyy-MM-dd") + "T00:00:00+00:00</pubDate>");
+        // The channel date is today's date with the time fixed to midnight GMT, in the RFC 822 form
+        // that RSS asks for.
+        exportFile.WriteLine("<pubDate>" + DateTime.Now.Date.ToString("r") + "</pubDate>");
 
         // lineCount tracks the lines written so far, so the exception message can point near the
         // failure. The six header lines follow the XML declaration.
@@ -119,12 +121,12 @@ namespace ElvaTro.DesktopCalendar
             // event being written.
             eventTitle = e.Title;
             exportFile.WriteLine("<item>");
-            exportFile.WriteLine("<title>" + eventTitle + "</title>");
-            exportFile.WriteLine("<description>" + e.Notes + "</description>");
+            exportFile.WriteLine("<title>" + SecurityElement.Escape(eventTitle) + "</title>");
+            exportFile.WriteLine("<description>" + SecurityElement.Escape(e.Notes) + "</description>");
             // The guid joins the definition id and the occurrence date, so each repeat of one
             // definition gets a distinct identifier.
             exportFile.WriteLine("<guid>DC:" + e.EventDefinitionId + ":" + e.Date.ToString("yyyy-MM-dd") + ":DC" + "</guid>");
-            exportFile.WriteLine("<pubDate>" + e.Date.ToString("yyyy-MM-dd") + "T00:00:00+00:00</pubDate>");
+            exportFile.WriteLine("<pubDate>" + e.Date.Date.ToString("r") + "</pubDate>");
             exportFile.WriteLine("</item>");
             // Each item adds six lines, matching the six WriteLine calls above.
             lineCount = lineCount + 6;

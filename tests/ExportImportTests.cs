@@ -144,14 +144,16 @@ namespace ElvaTro.DesktopCalendar.Tests
         {
             Store store = new Store();
             DesktopCalendar calendar = store.Open();
-            string id = Store.Add(calendar, "2026-03-02", "Swim", "Weekly", frequency: "1", end: "2026-03-09", notes: "pool");
+            string id = Store.Add(calendar, "2026-03-02", "Swim & sauna", "Weekly", frequency: "1", end: "2026-03-09", notes: "pool <café>");
 
             ExportToRss export = new ExportToRss { FilePath = store.File("out.rss") };
             export.Export(Year2026, true, true, true, true, true, true, true, true, calendar.GetDataStore());
 
             string rss = File.ReadAllText(store.File("out.rss"));
             Assert.Equal(2, export.ExportCount);
-            Assert.Contains("<item>\n<title>Swim</title>\n<description>pool</description>\n<guid>DC:" + id + ":2026-03-09:DC</guid>\n<pubDate>2026-03-09T00:00:00+00:00</pubDate>\n</item>", rss.Replace("\r", ""));
+            Assert.StartsWith("<?xml version=\"1.0\" encoding=\"UTF-8\" ?>", rss);
+            Assert.Contains("<pubDate>" + DateTime.Today.ToString("ddd, dd MMM yyyy", System.Globalization.CultureInfo.InvariantCulture) + " 00:00:00 GMT</pubDate>", rss);
+            Assert.Contains("<item>\n<title>Swim &amp; sauna</title>\n<description>pool &lt;café&gt;</description>\n<guid>DC:" + id + ":2026-03-09:DC</guid>\n<pubDate>Mon, 09 Mar 2026 00:00:00 GMT</pubDate>\n</item>", rss.Replace("\r", ""));
             Assert.EndsWith("</channel>\n</rss>\n", rss.Replace("\r", ""));
         }
 
@@ -172,8 +174,8 @@ namespace ElvaTro.DesktopCalendar.Tests
             ExportToLegacy5 export = new ExportToLegacy5 { FilePath = store.File("out.txt") };
             export.Export(Year2026, true, true, true, true, true, true, true, true, calendar.GetDataStore());
 
-            Assert.Equal(new[] { "[10/3/2026]Dentist,bring card[", "[25/12/0]Xmas[", "[3/5/1980Y]Bob[", "[15/9/2001A]Wedding[", "[20/1/2026M]Rent[",
-                "[5/1/2026W]Swim[", "[6/1/2026E]Bins[", "[1/3/2026]Pills[", "[4/3/2026]Pills[", "[7/3/2026]Pills[" }, File.ReadAllLines(store.File("out.txt")));
+            Assert.Equal(new[] { "[10/3/2026]Dentist,bring card", "[25/12/0]Xmas", "[3/5/1980Y]Bob", "[15/9/2001A]Wedding", "[20/1/2026M]Rent",
+                "[5/1/2026W]Swim", "[6/1/2026E]Bins", "[1/3/2026]Pills", "[4/3/2026]Pills", "[7/3/2026]Pills" }, File.ReadAllLines(store.File("out.txt")));
             Assert.Equal(10, export.ExportCount);
         }
     }

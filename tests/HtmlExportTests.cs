@@ -50,6 +50,8 @@ namespace ElvaTro.DesktopCalendar.Tests
 
             string year = export(HtmlAppearance.Year, "year");
             Assert.Contains("<th class=\"dayname\"", year);
+            // The month label takes one column, as its header does, so the days stay under their names.
+            Assert.Contains("<td class=\"heading\" align=\"center\">", year);
             Assert.Contains("<div class=\"None\">Tom &amp; Jerry</div>", year);
         }
     }
