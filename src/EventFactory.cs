@@ -211,13 +211,13 @@ namespace ElvaTro.DesktopCalendar
 									// clamped to it instead, and AddDays would otherwise throw.
 									// Clamping makes date <= EndDate false unless the range ends
 									// at MaxValue.
-									if ((int)eventDefinition.Frequency > ((TimeSpan)(DateTime.MaxValue.Subtract(date))).Days)
+									if ((int)eventDefinition.Frequency > DateTime.MaxValue.Subtract(date).Days)
 									{
 										date = DateTime.MaxValue;
 									}
 									else
 									{
-										date = date.AddDays(((int)eventDefinition.Frequency));
+										date = date.AddDays((int)eventDefinition.Frequency);
 									}
 								}
 							}
@@ -233,13 +233,13 @@ namespace ElvaTro.DesktopCalendar
 
 								// The same overflow guard applies here, with the step counted as
 								// Frequency * 7 days.
-								if (((int)eventDefinition.Frequency * 7) > ((TimeSpan)(DateTime.MaxValue.Subtract(date))).Days)
+								if ((int)eventDefinition.Frequency * 7 > DateTime.MaxValue.Subtract(date).Days)
 								{
 									date = DateTime.MaxValue;
 								}
 								else
 								{
-									date = date.AddDays(((int)eventDefinition.Frequency * 7));
+									date = date.AddDays((int)eventDefinition.Frequency * 7);
 								}
 							}
 							break;
@@ -269,7 +269,7 @@ namespace ElvaTro.DesktopCalendar
 
 									// 31 days per month is used as an upper bound when checking
 									// for overflow before the month is added.
-									if ((int)eventDefinition.Frequency * 31 > ((TimeSpan)(DateTime.MaxValue.Subtract(date))).Days)
+									if ((int)eventDefinition.Frequency * 31 > DateTime.MaxValue.Subtract(date).Days)
 									{
 										date = DateTime.MaxValue;
 									}
@@ -335,7 +335,7 @@ namespace ElvaTro.DesktopCalendar
 								}
 								else
 								{
-									date = date.AddYears(((int)eventDefinition.Frequency));
+									date = date.AddYears((int)eventDefinition.Frequency);
 								}
 							}
 							break;
