@@ -344,8 +344,8 @@ namespace ElvaTro.DesktopCalendar
 			this._eventDefinitions = new EventDefinitionCollection();
 			this._version = reader.GetAttribute("Version");
 			// Dates use the same fixed format that WriteXml writes.
-			this._dateCreated = DateHelperFunctions.TryParseExact(reader.GetAttribute("DateCreated"), "yyyy-MM-dd HH:mm:ss");
-			this._dateModified = DateHelperFunctions.TryParseExact(reader.GetAttribute("DateModified"), "yyyy-MM-dd HH:mm:ss");
+			this._dateCreated = DateHelperFunctions.TryParseExact(reader.GetAttribute("DateCreated"), DateHelperFunctions.XmlDateFormat);
+			this._dateModified = DateHelperFunctions.TryParseExact(reader.GetAttribute("DateModified"), DateHelperFunctions.XmlDateFormat);
 
 			// The reader starts on the root element. Each EventDefinition.ReadXml must move the
 			// reader past its own element, or this loop would not advance.
@@ -371,11 +371,11 @@ namespace ElvaTro.DesktopCalendar
 
 			if (_dateCreated != null)
 			{
-				writer.WriteAttributeString("DateCreated", this.DateCreated.Value.ToString("yyyy-MM-dd HH:mm:ss"));
+				writer.WriteAttributeString("DateCreated", this.DateCreated.Value.ToString(DateHelperFunctions.XmlDateFormat));
 			}
 			if (_dateModified != null)
 			{
-				writer.WriteAttributeString("DateModified", this.DateModified.Value.ToString("yyyy-MM-dd HH:mm:ss"));
+				writer.WriteAttributeString("DateModified", this.DateModified.Value.ToString(DateHelperFunctions.XmlDateFormat));
 			}
 
 			foreach (EventDefinition eventDefinition in this._eventDefinitions)
