@@ -206,9 +206,9 @@ namespace ElvaTro.DesktopCalendar
               // TextFieldParser handles quoted fields and commas within quotes.
               nextLine = textFieldParser.ReadFields();
             }
-            catch (MalformedLineException mlExVLE)
+            catch (MalformedLineException malformedLineException)
             {
-              throw new Exception("A problem was detected during the parsing of the csv file: " + mlExVLE.Message + ". Check to see that the csv doesn't contain any un-escaped quote strings");
+              throw new Exception("A problem was detected during the parsing of the csv file: " + malformedLineException.Message + ". Check to see that the csv doesn't contain any un-escaped quote strings");
             }
             // Empty lines may be skipped by the parser, so the count of rows can be lower than the
             // count of lines in the file.
